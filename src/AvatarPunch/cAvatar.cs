@@ -6,6 +6,8 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
+using cTipoPartida = AvatarPunch.AvatarPunch.cTipoPartida;
+using cEstadosJuego = AvatarPunch.AvatarPunch.cEstadosJuego;
 
 namespace AvatarPunch
 {
@@ -287,9 +289,9 @@ namespace AvatarPunch
                 intentarLanzarSuperPoder = true;
                 GestionarActivacionSuperPoder();
                 cEstados nuevoEstado = cEstados.guardia;
-                // The bot only attacks while the rival is still standing, and never in TimeBullet
+                // The bot only attacks while the rival is still standing, and never in FreeStyle
                 // mode.
-                if (AvatarContrario.Muriendo == false && dBase.TipoPartida != cTipoPartida.TimeBullet) // Si el otro jugador está entero, entonces el bot puede devolver golpes
+                if (AvatarContrario.Muriendo == false && dBase.TipoPartida != cTipoPartida.FreeStyle) // Si el otro jugador está entero, entonces el bot puede devolver golpes
                     nuevoEstado = IAActual.GetNuevoEstado(AvatarContrario.GetEstado(), ForzarNuevoGolpeSiSePuede);
                 // The forced-attack request from the rival's missed punch is consumed once,
                 // whether or not the AI used it.
@@ -383,7 +385,7 @@ namespace AvatarPunch
                 world = Matrix.CreateScale(escalaAvatar) *
                         Matrix.CreateRotationY(MathHelper.ToRadians(180f)) *
                         Matrix.CreateTranslation(new Vector3(-4f, alturaAvatar, -3f) + dBase.SplineRecorridoRing.GetActualPoint());
-                // The clown head model, which replaces the avatar in TimeBullet, shares the
+                // The clown head model, which replaces the avatar in FreeStyle, shares the
                 // fighter's translation but has its own rotation and a non-uniform scale.
                 payaso.LocalWorld = Matrix.CreateRotationY(MathHelper.ToRadians(0f)) *
                         Matrix.CreateScale(new Vector3(0.02f, 0.015f, 0.02f)) *
@@ -450,14 +452,14 @@ namespace AvatarPunch
             payaso.UpdateAnimationUntilEnd(dBase.GameTime);
 
             // Once either fighter is fully dead, the HUD fades out. The power bar is otherwise
-            // hidden only for the second fighter in TimeBullet.
+            // hidden only for the second fighter in FreeStyle.
             if (AvatarContrario.MuertoDelTodo == true || this.MuertoDelTodo == true) //sólo se entra cuando se muere el enemigo para disminuir el fading...
             {
                 fondoBarraVida.DecrementarFading(2 * dBase.GameTime.ElapsedGameTime.Milliseconds);
                 fondoBarraPoder.DecrementarFading(2 * dBase.GameTime.ElapsedGameTime.Milliseconds);
                 marcadorRondasGanadas.DecrementarFading(2 * dBase.GameTime.ElapsedGameTime.Milliseconds);
             }
-            else if(unPlayer == true || this.dBase.TipoPartida != cTipoPartida.TimeBullet)
+            else if(unPlayer == true || this.dBase.TipoPartida != cTipoPartida.FreeStyle)
                 fondoBarraPoder.IncrementarFading(2 * dBase.GameTime.ElapsedGameTime.Milliseconds);
             else
                 fondoBarraPoder.DecrementarFading(2 * dBase.GameTime.ElapsedGameTime.Milliseconds);
@@ -986,7 +988,7 @@ namespace AvatarPunch
                         GamePadState gamePadState = dBase.GamepadState(true);
                         if (gamePadState.Buttons.A == ButtonState.Pressed)
                         {
-                            dBase.AvatarPunch.IrAMenu(false, ((dBase.TipoPartida != cTipoPartida.TimeBullet) && (dBase.TipoPartida != cTipoPartida.TwoPlayers)), false);
+                            dBase.AvatarPunch.IrAMenu(false, ((dBase.TipoPartida != cTipoPartida.FreeStyle) && (dBase.TipoPartida != cTipoPartida.TwoPlayers)), false);
                             IrAEstado(cEstados.nulo, false);
                         }
                     }
@@ -1125,8 +1127,8 @@ namespace AvatarPunch
             bool mostrarParticulaGolpeFallidoAleatorio = this.EnCualquierEsquiva == false;
             bool esquivadoAutomaticoPorIA = false;
             // Only the solo computer opponent can dodge automatically. It does not do so in
-            // TimeBullet or while dizzy. The chance is the percentage given by its AI.
-            if (this.unPlayer == false && dBase.DosJugadores == false && dBase.TipoPartida != cTipoPartida.TimeBullet && !AvatarApajaradoOEnProceso)
+            // FreeStyle or while dizzy. The chance is the percentage given by its AI.
+            if (this.unPlayer == false && dBase.DosJugadores == false && dBase.TipoPartida != cTipoPartida.FreeStyle && !AvatarApajaradoOEnProceso)
                 esquivadoAutomaticoPorIA = (dBase.random.Next(0, 100) < IAActual.ProbabilidadEsquiveAutomatico);
             // Super punches from either side cannot be dodged automatically.
             if (dBase.SuperHostiasActivadasPrimerJugador == true || dBase.SuperHostiasActivadasSegundoJugador == true)
@@ -1142,10 +1144,10 @@ namespace AvatarPunch
                         }
                         else
                         {
-                            // In TimeBullet only the clown head reacts, and the avatar state is
+                            // In FreeStyle only the clown head reacts, and the avatar state is
                             // left untouched. Dizzy fighters also keep their state so the bird
                             // loop is not broken.
-                            if (dBase.TipoPartida == cTipoPartida.TimeBullet)
+                            if (dBase.TipoPartida == cTipoPartida.FreeStyle)
                                 payaso.PasarAAnimacion("cabezaAtras");
                             else if (AvatarApajaradoOEnProceso == false)
                                 IrAEstado(cEstados.cabezaArriba, false);
@@ -1169,7 +1171,7 @@ namespace AvatarPunch
                         }
                         else
                         {
-                            if (dBase.TipoPartida == cTipoPartida.TimeBullet)
+                            if (dBase.TipoPartida == cTipoPartida.FreeStyle)
                                 payaso.PasarAAnimacion("cabezaAtras");
                             else if (AvatarApajaradoOEnProceso == false)
                                 IrAEstado(cEstados.cabezaArriba, false);
@@ -1193,7 +1195,7 @@ namespace AvatarPunch
                         }
                         else
                         {
-                            if (dBase.TipoPartida == cTipoPartida.TimeBullet)
+                            if (dBase.TipoPartida == cTipoPartida.FreeStyle)
                                 payaso.PasarAAnimacion("abdomen");
                             else if (AvatarApajaradoOEnProceso == false)
                                 IrAEstado(cEstados.abdomenIzquierda, false);
@@ -1217,7 +1219,7 @@ namespace AvatarPunch
                         }
                         else
                         {
-                            if (dBase.TipoPartida == cTipoPartida.TimeBullet)
+                            if (dBase.TipoPartida == cTipoPartida.FreeStyle)
                                 payaso.PasarAAnimacion("abdomen");
                             else if (AvatarApajaradoOEnProceso == false)
                                 IrAEstado(cEstados.abdomenDerecha, false);
@@ -1241,7 +1243,7 @@ namespace AvatarPunch
                         }
                         else
                         {
-                            if (dBase.TipoPartida == cTipoPartida.TimeBullet)
+                            if (dBase.TipoPartida == cTipoPartida.FreeStyle)
                                 payaso.PasarAAnimacion("cabezaArriba");
                             else if (AvatarApajaradoOEnProceso == false)
                                 IrAEstado(cEstados.cabezaArriba, false);
@@ -1279,7 +1281,7 @@ namespace AvatarPunch
                             else
                             {
                                 this.DecrementarVida(15);
-                                if (dBase.TipoPartida == cTipoPartida.TimeBullet)
+                                if (dBase.TipoPartida == cTipoPartida.FreeStyle)
                                     payaso.PasarAAnimacion("cabezaMuyAtras");
                                 else if (AvatarApajaradoOEnProceso == false)
                                     IrAEstado(cEstados.cabezaAtras, false);
@@ -1323,7 +1325,7 @@ namespace AvatarPunch
                             }
                             else
                             {
-                                if (dBase.TipoPartida == cTipoPartida.TimeBullet)
+                                if (dBase.TipoPartida == cTipoPartida.FreeStyle)
                                     payaso.PasarAAnimacion("cabezaIzquierda");
                                 else if (AvatarApajaradoOEnProceso == false)
                                     IrAEstado(cEstados.cabezaIzquierda, false);
@@ -1366,7 +1368,7 @@ namespace AvatarPunch
                             }
                             else
                             {
-                                if (dBase.TipoPartida == cTipoPartida.TimeBullet)
+                                if (dBase.TipoPartida == cTipoPartida.FreeStyle)
                                     payaso.PasarAAnimacion("cabezaDerecha");
                                 else if (AvatarApajaradoOEnProceso == false)
                                     IrAEstado(cEstados.cabezaDerecha, false);
@@ -1411,7 +1413,7 @@ namespace AvatarPunch
                             {
                                 // Unlike the other attacks, a counter changes the reaction state
                                 // even when the target is dizzy.
-                                if (dBase.TipoPartida == cTipoPartida.TimeBullet)
+                                if (dBase.TipoPartida == cTipoPartida.FreeStyle)
                                     payaso.PasarAAnimacion("cabezaArriba");
                                 else
                                     IrAEstado(cEstados.cabezaIzquierda, false);
@@ -1445,7 +1447,7 @@ namespace AvatarPunch
                             }
                             else
                             {
-                                if (dBase.TipoPartida == cTipoPartida.TimeBullet)
+                                if (dBase.TipoPartida == cTipoPartida.FreeStyle)
                                     payaso.PasarAAnimacion("cabezaArriba");
                                 else
                                     IrAEstado(cEstados.cabezaDerecha, false);
@@ -2067,12 +2069,12 @@ namespace AvatarPunch
                             continue;
                         dBase.EscalarHuesoAMinimo(manejadorAnimaciones, (AvatarBone)i);
                     }
-                    // In solo TimeBullet the second fighter is drawn as the clown head instead of
+                    // In solo FreeStyle the second fighter is drawn as the clown head instead of
                     // an avatar.
-                    if (unPlayer == true || dBase.DosJugadores == true || dBase.TipoPartida != cTipoPartida.TimeBullet)
+                    if (unPlayer == true || dBase.DosJugadores == true || dBase.TipoPartida != cTipoPartida.FreeStyle)
                         avatarRendererJugando.Draw(manejadorAnimaciones.CurrentBoneTransforms, manejadorAnimaciones.CustomExpression);
                      
-                    if (unPlayer == true || dBase.DosJugadores == true || dBase.TipoPartida != cTipoPartida.TimeBullet)
+                    if (unPlayer == true || dBase.DosJugadores == true || dBase.TipoPartida != cTipoPartida.FreeStyle)
                     {
                         if (unPlayer == true)
                         {
@@ -2091,7 +2093,7 @@ namespace AvatarPunch
                     }
                     //CABEZA PAYASO
                 } 
-                if (unPlayer == false && dBase.DosJugadores == false && dBase.TipoPartida == cTipoPartida.TimeBullet)
+                if (unPlayer == false && dBase.DosJugadores == false && dBase.TipoPartida == cTipoPartida.FreeStyle)
                     payaso.Draw(dBase.AvatarPrimerJugador.CameraView, dBase.AvatarPrimerJugador.CameraProjection);
                 superHostiasGuanteIzquierda.Draw();
                 superHostiasGuanteDerecha.Draw();
@@ -2113,7 +2115,7 @@ namespace AvatarPunch
                 if (avatarRendererJugando.Ready == true)
                 {
                     worldBeforeShadow = avatarRendererJugando.World;
-                    if (unPlayer == true || dBase.DosJugadores == true || dBase.TipoPartida != cTipoPartida.TimeBullet)
+                    if (unPlayer == true || dBase.DosJugadores == true || dBase.TipoPartida != cTipoPartida.FreeStyle)
                     {
                         avatarRendererJugando.AmbientLightColor = new Vector3(-10, -10, -10);
                         avatarRendererJugando.LightDirection = Vector3.Normalize(Vector3.Right * 7.5f * (float)Math.Cos(avatarRendererJugando.LightRotation) + Vector3.Forward * 15f * (float)Math.Sin(avatarRendererJugando.LightRotation) + Vector3.Up * 10f);
@@ -2127,7 +2129,7 @@ namespace AvatarPunch
                         pajaritos.GenerateShadow(View, Projection, shadow);
                     }
                 }
-                if (unPlayer == false && dBase.DosJugadores == false && dBase.TipoPartida == cTipoPartida.TimeBullet)
+                if (unPlayer == false && dBase.DosJugadores == false && dBase.TipoPartida == cTipoPartida.FreeStyle)
                     payaso.GenerateShadow(View, Projection, shadow);
             }
             catch
@@ -2637,7 +2639,7 @@ namespace AvatarPunch
         /// </summary>
         public void UpdateMovement()
         {
-            if (todoBloqueadoPorPausa == false && dBase.EsperandoAPlayerDos == false && dBase.EstadosJuego == cEstadosJuego.juego)
+            if (todoBloqueadoPorPausa == false && dBase.EsperandoAPlayerDos == false && dBase.EstadosJuego == cEstadosJuego.jugando)
             {
                 Vector3 previousPosition = this.AvatarPosition;
 
@@ -2781,7 +2783,7 @@ namespace AvatarPunch
         /// d sets the damage tier: ≤5 is weak, ≤10 medium, ≤15 strong, and above that a fatality.
         /// The tier sets the attacker's stats, the sound, the power gain, the crowd reaction and
         /// the vibration. During super punches only the special sound plays and no stats or power
-        /// are added. In TimeBullet health is never reduced.
+        /// are added. In FreeStyle health is never reduced.
         /// </summary>
         private void DecrementarVida(int d)
         {
@@ -2827,7 +2829,7 @@ namespace AvatarPunch
                 dBase.SonidoPunetazoTiempoBala.RestartAndPlay();
             }
 
-            if (this.dBase.TipoPartida != cTipoPartida.TimeBullet)
+            if (this.dBase.TipoPartida != cTipoPartida.FreeStyle)
             {
                 // Health is floored at 0. For example, 8 health hit by 10 under super punches
                 // becomes 0, not −22.
@@ -2985,8 +2987,8 @@ namespace AvatarPunch
                 vidaAnteriorParaResaltarBarra = vidaActual;
             }
             this.avatarApajarado = false;
-            // TimeBullet, or a forced reset, skips the round banner and goes straight to guard.
-            if (dBase.TipoPartida == cTipoPartida.TimeBullet || forzarFondoNoRonda == true)
+            // FreeStyle, or a forced reset, skips the round banner and goes straight to guard.
+            if (dBase.TipoPartida == cTipoPartida.FreeStyle || forzarFondoNoRonda == true)
             {
                 estado = cEstados.guardia;
                 dBase.FondoSiguienteRonda.Fading = 0f;
@@ -3023,7 +3025,7 @@ namespace AvatarPunch
             // with a pulse.
             splineBarraVida.UpdateUntilEnd(999999);
             fondoBarraVida.Scale = splineBarraVida.GetActualPoint2D();
-            if (this.dBase.TipoPartida == cTipoPartida.TimeBullet)
+            if (this.dBase.TipoPartida == cTipoPartida.FreeStyle)
                 fondoBarraVida.Fading = 0f;
             else
                 fondoBarraVida.Fading = 1f;

@@ -1018,7 +1018,7 @@ namespace AvatarPunch
             // state, even while an avatar is still dazed.
             if (AvatarPrimerJugador.EnPajaritos || AvatarSegundoJugador.EnPajaritos)
             {
-                if (EstadosJuego == AvatarPunch.cEstadosJuego.partidaEnCurso)
+                if (EstadosJuego == AvatarPunch.cEstadosJuego.jugando)
                 {
                     if (!SonidoPajaritos.IsPlaying)
                     {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using cDificultad = AvatarPunch.AvatarPunch.cDificultad;
 
 namespace AvatarPunch
 {
