@@ -166,7 +166,7 @@ namespace Generador
             Agregar(Tipo.ModeloSkinned, "Mallas/payaso");
 
             // Videos (cVideo): the intro must end by itself
-            Agregar(Tipo.Video, "Video/videoIntro", 3);
+            Agregar(Tipo.Video, "Video/videoIntro", 5);
             Agregar(Tipo.Video, "Video/videoEscenario1", 5);
 
             // Avatar animations (cManejadorAnimacionesAvatar): "Animaciones" + prefix + "/" + name
