@@ -33,6 +33,27 @@ namespace AvatarPunch.Tests
         private static readonly BlockingCollection<Action> trabajos = new BlockingCollection<Action>();
         private static readonly Thread hilo = IniciarHilo();
         private readonly ManualResetEventSlim terminado = new ManualResetEventSlim();
+        private Ejecutor ejecutor;
+
+        /// <summary>
+        /// Runs the test's own calls on the game's thread, between two of its updates.
+        /// </summary>
+        private sealed class Ejecutor : GameComponent
+        {
+            public readonly ConcurrentQueue<Action> Pendientes = new ConcurrentQueue<Action>();
+
+            public Ejecutor(Game game)
+                : base(game)
+            {
+            }
+
+            public override void Update(GameTime gameTime)
+            {
+                Action accion;
+                while (Pendientes.TryDequeue(out accion))
+                    accion();
+            }
+        }
         private Exception errorDelJuego;
         private readonly IntPtr[] pads = new IntPtr[4];
         private readonly int[] indicesPads = new int[4];
@@ -58,6 +79,7 @@ namespace AvatarPunch.Tests
                     // steps of 1/60 s would run each pad input for thirty updates at once: the game
                     // steps half a second at a time here, one update a frame.
                     juego.TargetElapsedTime = juego.MaxElapsedTime;
+                    juego.Components.Add(ejecutor = new Ejecutor(juego));
                     creado.Set();
                     juego.Run();
                 }
@@ -71,7 +93,7 @@ namespace AvatarPunch.Tests
                     terminado.Set();
                 }
             });
-            creado.Wait();
+            Assert.True(creado.Wait(120000), "the last game did not end");
             Juego = juego;
             Assert.Null(errorDelJuego);
             // The pads are attached once the game has run its first frames, so SDL is up.
@@ -154,6 +176,18 @@ namespace AvatarPunch.Tests
         }
 
         /// <summary>
+        /// Steps the menu's difficulty down with LB (it wraps) until it is the one given.
+        /// </summary>
+        public void ElegirDificultad(int pad, AvatarPunch.cDificultad dificultad)
+        {
+            while (Base.Dificultad != dificultad)
+            {
+                AvatarPunch.cDificultad antes = Base.Dificultad;
+                PulsarHasta(pad, Boton.LeftShoulder, () => Base.Dificultad != antes, "the difficulty to change");
+            }
+        }
+
+        /// <summary>
         /// Moves the menu down to the mode and starts it with A.
         /// </summary>
         public void Empezar(int pad, AvatarPunch.cTipoPartida modo)
@@ -181,6 +215,51 @@ namespace AvatarPunch.Tests
                     Assert.Fail("timed out waiting for " + que + " (" + Situacion() + ")");
                 Thread.Sleep(20);
             }
+        }
+
+        public void EnElJuego(Action accion)
+        {
+            Exception error = null;
+            ManualResetEventSlim hecho = new ManualResetEventSlim();
+            ejecutor.Pendientes.Enqueue(() =>
+            {
+                try
+                {
+                    accion();
+                }
+                catch (Exception e)
+                {
+                    error = e;
+                }
+                hecho.Set();
+            });
+            Esperar(() => hecho.IsSet, 20, "the game to run the test's call");
+            if (error != null)
+                throw new Exception("the call failed in the game", error);
+        }
+
+        /// <summary>
+        /// Calls a private method of the game's (or of dueno's) on the game's thread.
+        /// </summary>
+        public object Llamar(object dueno, string metodo, params object[] argumentos)
+        {
+            object resultado = null;
+            EnElJuego(() => resultado = dueno.GetType().GetMethod(metodo, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(dueno, argumentos));
+            return resultado;
+        }
+
+        public void Escribir(string nombre, object valor, object dueno)
+        {
+            for (Type tipo = dueno.GetType(); tipo != null; tipo = tipo.BaseType)
+            {
+                FieldInfo campo = tipo.GetField(nombre, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (campo != null)
+                {
+                    campo.SetValue(dueno, valor);
+                    return;
+                }
+            }
+            throw new MissingMemberException(dueno.GetType().Name, nombre);
         }
 
         private string Situacion()
@@ -221,13 +300,19 @@ namespace AvatarPunch.Tests
 
         public void Dispose()
         {
-            // The pads go before the game does, so MonoGame forgets them before SDL shuts down.
+            // The pads go before the game does, so the next game's first pad is PlayerIndex.One.
             for (int i = numPads - 1; i >= 0; i--)
                 SDL_JoystickDetachVirtual(indicesPads[i]);
-            if (!Terminado)
+            Microsoft.Xna.Framework.GamerServices.Guide.SimulateTrialMode = true;
+            try
             {
-                Esperar(() => !Microsoft.Xna.Framework.Input.GamePad.GetState(PlayerIndex.One).IsConnected, 10, "the pads to go");
-                Juego.Exit();
+                if (!Terminado)
+                    Esperar(() => !Microsoft.Xna.Framework.Input.GamePad.GetState(PlayerIndex.One).IsConnected, 10, "the pads to go");
+            }
+            finally
+            {
+                if (!Terminado)
+                    Juego.Exit();
             }
             terminado.Wait(30000);
             if (errorDelJuego != null)
