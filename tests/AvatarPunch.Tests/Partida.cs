@@ -239,13 +239,11 @@ namespace AvatarPunch.Tests
         }
 
         /// <summary>
-        /// Calls a private method of the game's (or of dueno's) on the game's thread.
+        /// Calls a private method of dueno's; from the test's calls that EnElJuego runs.
         /// </summary>
         public object Llamar(object dueno, string metodo, params object[] argumentos)
         {
-            object resultado = null;
-            EnElJuego(() => resultado = dueno.GetType().GetMethod(metodo, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(dueno, argumentos));
-            return resultado;
+            return dueno.GetType().GetMethod(metodo, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(dueno, argumentos);
         }
 
         public void Escribir(string nombre, object valor, object dueno)
