@@ -155,11 +155,11 @@ namespace AvatarPunch.Tests
         }
 
         /// <summary>
-        /// From the boot to the menu with the pad given: A skips the video and takes player one.
+        /// From the boot to the menu with the pad given: Start skips the video and takes player one.
         /// </summary>
         public void LlegarAlMenu(int pad)
         {
-            PulsarHasta(pad, Boton.A, () => Base.StartApretado, "the press-start screen to take A", 40);
+            PulsarHasta(pad, Boton.Start, () => Base.StartApretado, "the press-start screen to take Start", 40);
             Esperar(() => EstadoGlobal == "refrescando" && Leer<cObject2D>("fondoMenu").Fading >= 1, 60, "the menu");
         }
 
