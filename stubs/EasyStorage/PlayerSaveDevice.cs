@@ -29,11 +29,14 @@ namespace EasyStorage
         }
 
         public event EventHandler<SaveDeviceEventArgs> DeviceSelectorCanceled;
+        // The disk never disconnects, and Enabled and UpdateOrder never change.
+#pragma warning disable CS0067
         public event EventHandler<SaveDeviceEventArgs> DeviceDisconnected;
         public event SaveCompletedEventHandler SaveCompleted;
         public event EventHandler<EventArgs> DeviceSelected;
         public event EventHandler<EventArgs> EnabledChanged;
         public event EventHandler<EventArgs> UpdateOrderChanged;
+#pragma warning restore CS0067
 
         public bool IsReady { get; private set; }
 
