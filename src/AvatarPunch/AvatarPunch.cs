@@ -2395,9 +2395,9 @@ namespace AvatarPunch
 
         public void BloquearActualizandoSaveDeviceMientrasNoEsteReady(bool tenerEnCuentaBusy)
         {
-            // Busy-waits on the game thread, pumping the save device by hand; if the device never
-            // becomes ready this loop never returns.
-            while (!dBase.PlayerSaveDevice.IsReady || (tenerEnCuentaBusy && dBase.PlayerSaveDevice.IsBusy))
+            // Busy-waits on the game thread, pumping the save device by hand, until the device is
+            // ready or a cancel or disconnect has turned saves off.
+            while (!dBase.NoSaves && (!dBase.PlayerSaveDevice.IsReady || (tenerEnCuentaBusy && dBase.PlayerSaveDevice.IsBusy)))
             {
                 dBase.PlayerSaveDevice.Update(dBase.GameTime);
             }

@@ -54,6 +54,16 @@ namespace AvatarPunch.Tests
                 Assert.Equal((int)(100 * fx) / 100f, otra.Base.SoundManager.VolumenFx, 2);
                 Assert.Equal((int)(100 * musica) / 100f, otra.Base.SoundManager.VolumenMusica, 2);
                 Assert.Equal(1234, otra.Leer<int[,]>("highScoreGlobal")[(int)cTipoPartida.TenMinutes, (int)cDificultad.muyFacil]);
+
+                // A device that never gets ready while saving turns saves off, and the game goes on.
+                otra.EnElJuego(() =>
+                {
+                    Environment.SetEnvironmentVariable("AVATARPUNCH_SAVES", Path.Combine(fichero, "no"));
+                    otra.Base.PlayerSaveDevice = null;
+                    otra.Llamar(otra.Juego, "CargarSaveDevice");
+                    otra.Juego.SaveHighscores();
+                });
+                Assert.True(otra.Base.NoSaves);
             }
         }
     }
