@@ -44,7 +44,7 @@ public class cTimer
 
   public void Update(GameTime gameTime)
     {
-    actualTime -= gameTime.ElapsedGameTime.Milliseconds;
+    actualTime -= (float)gameTime.ElapsedGameTime.TotalMilliseconds;
     if (actualTime <= 0) actualTime = 0;
     }
   #endregion

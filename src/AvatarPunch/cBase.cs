@@ -559,6 +559,8 @@ namespace AvatarPunch
             }
             FondoSalirDeCaida.Texture = ListaTexturasSalirDeCaida[indiceFondo];
             FondoSalirDeCaida.Fading = 1.0f;
+            // Keeps the prompt fully visible for 600 ms before Update starts fading it out.
+            contadorAntesDeDecrementarBotonA = 0;
 
             if (!SonidoSePulsarBotonA.IsPlaying)
             {
@@ -982,7 +984,7 @@ namespace AvatarPunch
 
             #region Fondos de pantalla
 
-            contadorAntesDeDecrementarMarcadorAlgunoEnElSuelo += GameTime.ElapsedGameTime.Milliseconds;
+            contadorAntesDeDecrementarMarcadorAlgunoEnElSuelo += (float)GameTime.ElapsedGameTime.TotalMilliseconds;
             splineMarcadorAlgunoEnElSuelo.UpdateUntilEnd(9.0f * GameTime.ElapsedGameTime.Milliseconds);
             MarcadorAlgunoEnElSuelo.Scale2D = splineMarcadorAlgunoEnElSuelo.GetActualPoint2D();
             // The counter is clamped at 600 so it cannot grow without bound. Once it passes 600,
@@ -993,7 +995,7 @@ namespace AvatarPunch
                 MarcadorAlgunoEnElSuelo.DecrementarFading(4 * GameTime.ElapsedGameTime.Milliseconds);
             }
 
-            contadorAntesDeDecrementarBotonA += GameTime.ElapsedGameTime.Milliseconds;
+            contadorAntesDeDecrementarBotonA += (float)GameTime.ElapsedGameTime.TotalMilliseconds;
             if (contadorAntesDeDecrementarBotonA > 600)
             {
                 contadorAntesDeDecrementarBotonA = 600;
@@ -1002,7 +1004,7 @@ namespace AvatarPunch
                 FondoSalirDeCaida.DecrementarFading(4 * GameTime.ElapsedGameTime.Milliseconds);
             }
 
-            parpadeoBotonA += GameTime.ElapsedGameTime.Milliseconds;
+            parpadeoBotonA += (float)GameTime.ElapsedGameTime.TotalMilliseconds;
             if (parpadeoBotonA > 900)
             {
                 parpadeoBotonA = 0;

@@ -34,6 +34,16 @@ namespace AvatarPunch.Tests
         [Fact]
         public void DosMinutosCuentaAtrasAvisaAlFinalYAlLlegarACeroDejaSinGolpesYMuestraElResumen()
         {
+            // The clock keeps real time over 60 Hz frames and over a frame of more than a second.
+            cTimer medida = new cTimer();
+            medida.ActualTime = 1;
+            for (int i = 0; i < 30; i++)
+                medida.Update(new Microsoft.Xna.Framework.GameTime(System.TimeSpan.Zero, System.TimeSpan.FromTicks(166667)));
+            Assert.Equal(0.5f, medida.ActualTime, 3);
+            medida.ActualTime = 2;
+            medida.Update(new Microsoft.Xna.Framework.GameTime(System.TimeSpan.Zero, System.TimeSpan.FromSeconds(1.5)));
+            Assert.Equal(0.5f, medida.ActualTime, 3);
+
             using (Partida partida = new Partida())
             {
                 int pad = partida.ConectarPad();
