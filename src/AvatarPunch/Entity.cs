@@ -187,12 +187,13 @@ namespace AvatarPunch
                     case cTipoRender.enviroment:
                         foreach (ModelMesh mesh in this.modeloGPU.Meshes)
                         {
-                            foreach (BasicEffect effect in mesh.Effects)
+                            // EnvironmentMapEffect has no TextureEnabled: the black diffuse blacks
+                            // the texture out.
+                            foreach (EnvironmentMapEffect effect in mesh.Effects)
                             {
                                 effect.World = this.localWorld * shadow;                                
                                 effect.View = View;
                                 effect.Projection = Projection;
-                                effect.TextureEnabled = false;                                
 
                                 effect.DiffuseColor = Color.Black.ToVector3();                                
                                 effect.FogEnabled = false;
@@ -254,12 +255,11 @@ namespace AvatarPunch
             {                
                 if (this.autoLocalWorld)
                 {
-                    // Translation is applied before scale, so scale also multiplies the position;
-                    // with scale 2 and position (1,0,0) the model ends at (2,0,0). The rotation
-                    // array is not used here.
+                    // Scale is applied before translation, so the model stays at its position
+                    // whatever its scale. The rotation array is not used here.
                     localWorld = Matrix.CreateFromAxisAngle(Vector3.UnitY, -this.lookAtAngleModel) *
-                         Matrix.CreateTranslation(position) *
-                         Matrix.CreateScale(this.scale);
+                         Matrix.CreateScale(this.scale) *
+                         Matrix.CreateTranslation(position);
                 }
                 GuardarEstadosDeRender();
                 // Each draw starts from opaque, counter-clockwise culling, default depth and

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.ExceptionServices;
 using System.Threading;
+using Microsoft.Xna.Framework;
 using Xunit;
 using static AvatarPunch.AvatarPunch;
 
@@ -48,6 +49,16 @@ namespace AvatarPunch.Tests
                 Assert.True(partida.Base.AvatarPrimerJugador.VidaRestante < 100 || partida.Base.AvatarSegundoJugador.VidaRestante < 100);
                 cObject2D fondo = partida.Leer<cObject2D>("fondoParaDibujarTodosLosRTT");
                 Assert.Same(partida.Base.renderTarget2Shadows, partida.Leer<object>("resultShadows", fondo));
+
+                // A scaled model is drawn where it stands.
+                partida.EnElJuego(() =>
+                {
+                    Entity guante = new Entity(partida.Base, null, "guanteIzquierda", cTipoRender.normal, Entity.NO_TEXTURA);
+                    guante.Position = new Vector3(1, 2, 3);
+                    guante.Scale = 2 * Vector3.One;
+                    guante.Draw(Matrix.Identity, Matrix.Identity);
+                    Assert.Equal(new Vector3(1, 2, 3), guante.LocalWorld.Translation);
+                });
             }
         }
     }
