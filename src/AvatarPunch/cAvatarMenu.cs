@@ -111,6 +111,12 @@ public class cAvatarMenu
 
           case cAvatarMenu.cAnimacionMenu.guardia:
             {
+            // The guard holds until the timer runs out, then the jab starts.
+            if (temporizadorEntreAnimaciones.GetZero())
+              {
+              animacionMenu = cAvatarMenu.cAnimacionMenu.punetazoIda;
+              manejadorAnimaciones.Activate(cManejadorAnimacionesAvatar.cAnimationAction.punetazoRapidoIda, false, 22);
+              }
             break;
             }
           }

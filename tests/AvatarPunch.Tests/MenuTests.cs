@@ -16,6 +16,7 @@ namespace AvatarPunch.Tests
                 int pad = partida.ConectarPad();
                 partida.LlegarAlMenu(pad);
                 Assert.True(Guide.IsTrialMode);
+                partida.Esperar(() => partida.Leer<object>("animacionMenu", partida.Base.AvatarMenu).ToString() != "guardia", 60, "the menu avatar's jab");
 
                 partida.InclinarHasta(pad, Partida.Eje.IzquierdoY, short.MinValue, () => partida.Base.TipoPartida == cTipoPartida.Exit, "up to wrap to Exit");
                 partida.PulsarHasta(pad, Partida.Boton.DPadDown, () => partida.Base.TipoPartida == cTipoPartida.FreeStyle, "down to wrap to Sparring");
