@@ -80,11 +80,15 @@ namespace AvatarPunch
         public  void Update()
         {
             // While the lock is on, the live volumes are forced back to the loaded caps every
-            // frame. When it is off, both caps open up to 1.
+            // frame, unless the player's own music holds the media player and keeps them muted.
+            // When it is off, both caps open up to 1.
             if (BloqueoMaximosPorCarga)
             {
-                volumenMusica = VolumenMusicaCargadaDeDisco; ;
-                volumenFx = VolumenFxCargadaDeDisco; ;
+                if (MediaPlayer.GameHasControl)
+                {
+                    volumenMusica = VolumenMusicaCargadaDeDisco; ;
+                    volumenFx = VolumenFxCargadaDeDisco; ;
+                }
             }
             else
             {
