@@ -187,6 +187,9 @@ public class cAvatarRenderer
     {
         if (avatarRenderer != null)
         {
+            // The last valid gamer's renderer is kept for reuse; any other is released here.
+            if (avatarRenderer != avatarRendererUltimaValida)
+                avatarRenderer.Dispose();
             avatarRenderer = null;
         }
     }

@@ -189,6 +189,9 @@ namespace AvatarPunch
                             // Draws 24 to 99, about 76 in 100, send the spectator back to idle.
                             if (dBase.random.Next(0, 100) < 24)
                             {
+                                // Back to idle first, since ActivarCelebracion only starts from
+                                // there.
+                                estadoAmigo = cEstadoAmigo.parado;
                                 ActivarCelebracion(false);
                             }
                             else

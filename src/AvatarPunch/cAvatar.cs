@@ -2941,7 +2941,7 @@ namespace AvatarPunch
         {
             get
             {
-                return (this.estado == cEstados.cambioDeRonda || this.estado == cEstados.cambioDeRonda || this.estado == cEstados.haciaCambioDeRonda);
+                return (this.estado == cEstados.cambioDeRonda || this.estado == cEstados.desdeCambioDeRonda || this.estado == cEstados.haciaCambioDeRonda);
             }
         }
 

@@ -47,7 +47,7 @@ namespace AvatarPunch
         {
             //Cámara que hace la proyección            
             basicEffect.World = Matrix.CreateScale(1f / dBase.RelacionResBase, -1f / dBase.RelacionResBase, 1f / dBase.RelacionResBase) *
-                Matrix.CreateRotationY(90) *
+                Matrix.CreateRotationY(MathHelper.ToRadians(90)) *
                 Matrix.CreateTranslation(particleStartPosition);
 
             basicEffect.View = dBase.ActualDrawingCamera.CameraView;

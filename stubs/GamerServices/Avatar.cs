@@ -69,7 +69,7 @@ namespace Microsoft.Xna.Framework.GamerServices
         }
     }
 
-    public class AvatarRenderer
+    public class AvatarRenderer : IDisposable
     {
         public const int BoneCount = 71;
 
@@ -109,6 +109,13 @@ namespace Microsoft.Xna.Framework.GamerServices
         }
 
         public void Draw(IList<Matrix> bones, AvatarExpression expression)
+        {
+        }
+
+        /// <summary>
+        /// Nothing is drawn, so there is nothing to release.
+        /// </summary>
+        public void Dispose()
         {
         }
 
