@@ -205,16 +205,39 @@ namespace AvatarPunch.Tests
             get { return terminado.IsSet; }
         }
 
+        /// <summary>
+        /// Waits until the condition holds. Once the game runs, the seconds are the game's own: a
+        /// frame takes from half a second to several here, as the machine is loaded. A game that
+        /// runs no frame for as many seconds of real time fails the wait as well.
+        /// </summary>
         public void Esperar(Func<bool> condicion, double segundos, string que)
         {
             Stopwatch reloj = Stopwatch.StartNew();
+            Stopwatch sinFrames = Stopwatch.StartNew();
+            TimeSpan? inicio = TiempoDeJuego();
+            TimeSpan? ultimo = inicio;
             while (!condicion())
             {
                 Assert.True(errorDelJuego == null, "the game threw: " + errorDelJuego);
-                if (reloj.Elapsed.TotalSeconds > segundos)
+                TimeSpan? ahora = TiempoDeJuego();
+                if (ahora != ultimo)
+                {
+                    ultimo = ahora;
+                    sinFrames.Restart();
+                }
+                double pasado = inicio.HasValue && ahora.HasValue ? (ahora.Value - inicio.Value).TotalSeconds : reloj.Elapsed.TotalSeconds;
+                if (pasado > segundos || sinFrames.Elapsed.TotalSeconds > segundos)
                     Assert.Fail("timed out waiting for " + que + " (" + Situacion() + ")");
                 Thread.Sleep(20);
             }
+        }
+
+        private TimeSpan? TiempoDeJuego()
+        {
+            cBase dBase = Leer<cBase>("dBase");
+            if (dBase == null || dBase.GameTime == null)
+                return null;
+            return dBase.GameTime.TotalGameTime;
         }
 
         public void EnElJuego(Action accion)
@@ -262,10 +285,10 @@ namespace AvatarPunch.Tests
 
         private string Situacion()
         {
-            cBase dBase = Leer<cBase>("dBase");
-            if (dBase == null || dBase.GameTime == null)
+            TimeSpan? tiempo = TiempoDeJuego();
+            if (tiempo == null)
                 return "loading";
-            return EstadoGlobal + ", " + dBase.EstadosJuego + ", " + dBase.TipoPartida + ", game time " + dBase.GameTime.TotalGameTime;
+            return EstadoGlobal + ", " + Base.EstadosJuego + ", " + Base.TipoPartida + ", game time " + tiempo;
         }
 
         /// <summary>
