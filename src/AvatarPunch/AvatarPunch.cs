@@ -13,7 +13,7 @@ namespace AvatarPunch
     public class AvatarPunch : Microsoft.Xna.Framework.Game
     {
         private const int NUM_MODOSDEJUEGO = 5;        
-        private const int NUM_DificultadES = 5;
+        private const int NUM_DIFICULTADES = 5;
         public enum cTipoPartida
         {
             FreeStyle,
@@ -33,8 +33,8 @@ namespace AvatarPunch
             locura
         }
 
-        private int[,] highScoreGlobal = new int[NUM_MODOSDEJUEGO, NUM_DificultadES];
-        private int[,] highScoreLocal = new int[NUM_MODOSDEJUEGO, NUM_DificultadES];
+        private int[,] highScoreGlobal = new int[NUM_MODOSDEJUEGO, NUM_DIFICULTADES];
+        private int[,] highScoreLocal = new int[NUM_MODOSDEJUEGO, NUM_DIFICULTADES];
 
         private cEstadosPartidaFreeStyle estadosPartidaFreeStyle;
         private enum cEstadosPartidaFreeStyle
@@ -232,7 +232,7 @@ namespace AvatarPunch
 
             for (int i = 0; i < NUM_MODOSDEJUEGO; i++)
             {
-                for (int j = 0; j < NUM_DificultadES; j++)
+                for (int j = 0; j < NUM_DIFICULTADES; j++)
                 {
                     highScoreGlobal[i, j] = 0;
                     highScoreLocal[i, j] = 0;
@@ -1374,7 +1374,7 @@ namespace AvatarPunch
                 // never shown because UpdateHUD wraps the index into the range 1 to
                 // NUM_MODOSDEJUEGO - 2.
                 manejadorDeTextoHighscores.Texto += GetTipoPartidaActualEnString((cTipoPartida)indicePaginaEstadisticasEnBaseAModoDeJuego) + "\n\n";
-                for (int i = 0; i < NUM_DificultadES; i++)
+                for (int i = 0; i < NUM_DIFICULTADES; i++)
                 {
                     manejadorDeTextoHighscores.Texto += GetDificultadActualEnString((cDificultad)i) + " = ";
                     manejadorDeTextoHighscores.Texto += " LOCAL: " + highScoreLocal[indicePaginaEstadisticasEnBaseAModoDeJuego, i];
@@ -2309,7 +2309,7 @@ namespace AvatarPunch
         {          
             for (int i = 0; i < NUM_MODOSDEJUEGO; i++)
             {                
-                for (int j = 0; j < NUM_DificultadES; j++)
+                for (int j = 0; j < NUM_DIFICULTADES; j++)
                 {
                     highScoreGlobal[i, j] = reader.ReadInt32();
                 }
@@ -2373,7 +2373,7 @@ namespace AvatarPunch
         {
             for (int i = 0; i < NUM_MODOSDEJUEGO; i++)
             {
-                for (int j = 0; j < NUM_DificultadES; j++)
+                for (int j = 0; j < NUM_DIFICULTADES; j++)
                 {
                     writer.Write(highScoreGlobal[i, j]);
                 }
