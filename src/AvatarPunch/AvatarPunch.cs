@@ -1266,8 +1266,8 @@ namespace AvatarPunch
                 }
             }
 
-            // Mode value 0 is FreeStyle; its help overlay only shows in that mode.
-            if ((int)dBase.TipoPartida == 0)
+            // The FreeStyle help overlay only shows in that mode.
+            if (dBase.TipoPartida == cTipoPartida.FreeStyle)
             {
                 fondoAyudaSparring.Fading = 1;
             }
@@ -2062,8 +2062,8 @@ namespace AvatarPunch
                                     if (dBase.GamepadState(true).Buttons.X== ButtonState.Pressed)
                                     {
                                         // Quitting from pause goes through the results screen
-                                        // unless the mode is FreeStyle (value 0) or TwoPlayers.
-                                        IrAMenu(true, (((int)dBase.TipoPartida != 0) && (dBase.TipoPartida != cTipoPartida.TwoPlayers)), false);
+                                        // unless the mode is FreeStyle or TwoPlayers.
+                                        IrAMenu(true, ((dBase.TipoPartida != cTipoPartida.FreeStyle) && (dBase.TipoPartida != cTipoPartida.TwoPlayers)), false);
                                     }
                                 }
                             }                            
