@@ -1,5 +1,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.GamerServices;
 
 namespace AvatarPunch
 {
@@ -11,7 +12,7 @@ namespace AvatarPunch
         /// <summary>
         /// Every animation always stores exactly this many bones.
         /// </summary>
-        public const int BoneCount = 71;
+        public const int BoneCount = AvatarRenderer.BoneCount;
 
         protected override AvatarAnimationEx Read(ContentReader input, AvatarAnimationEx existingInstance)
         {

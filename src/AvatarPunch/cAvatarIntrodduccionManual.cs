@@ -23,8 +23,8 @@ namespace AvatarPunch
         /// Bone indices where the glove models attach. They are skipped by the minimum-scaling loop
         /// in DrawAvatar and used to place the gloves.
         /// </summary>
-        const int HUESO_GUANTE_IZQUIERDO = 42;
-        const int HUESO_GUANTE_DERECHO = 49;
+        const int HUESO_GUANTE_IZQUIERDO = (int)AvatarBone.HandLeft;
+        const int HUESO_GUANTE_DERECHO = (int)AvatarBone.HandRight;
 
         private cBase dBase;
 
@@ -69,8 +69,8 @@ namespace AvatarPunch
                                                              dBase.game.GraphicsDevice.Viewport.AspectRatio, 0.1f, 10000.0f);
             world = Matrix.Identity;
 
-            // Filled to MaxBones entries so that BonesToWorldSpace and the glove lookups at
-            // indices 42 and 49 can index it directly.
+            // Filled to MaxBones entries so that BonesToWorldSpace and the glove lookups at the
+            // hand bones can index it directly.
             bonesWorldSpace = new List<Matrix>((int)AvatarBone.MaxBones);
 
             for (int i = 0; i < (int)AvatarBone.MaxBones; i++)

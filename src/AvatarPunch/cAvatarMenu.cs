@@ -46,10 +46,9 @@ public class cAvatarMenu
       this.dBase = dBase;
       projection = Matrix.CreatePerspectiveFieldOfView(MathHelper.ToRadians(45f), dBase.game.GraphicsDevice.Viewport.AspectRatio, 0.1f, 10000f);
       world = Matrix.Identity;
-      // One slot per avatar bone (71). BonesToWorldSpace fills it, and slots 42 and 49 place the
-      // gloves.
-      bonesWorldSpace = new List<Matrix>(71);
-      for (int i = 0; i < 71; i++)
+      // One slot per avatar bone. BonesToWorldSpace fills it, and the hand slots place the gloves.
+      bonesWorldSpace = new List<Matrix>(AvatarRenderer.BoneCount);
+      for (int i = 0; i < AvatarRenderer.BoneCount; i++)
         bonesWorldSpace.Add(Matrix.Identity);
       manejadorAnimaciones = new cManejadorAnimacionesAvatar(dBase,"Menu");
       manejadorAnimaciones.Activate(cManejadorAnimacionesAvatar.cAnimationAction.guardia,false,30);
@@ -180,13 +179,13 @@ public class cAvatarMenu
         {
         if (dBase.AvatarRendererPrimerJugador.Ready)
           {
-          // Scales bones 42 to 70 to minimum, except 42 and 49, whose matrices position the
-          // gloves.
-          for (int i = 42; i <= 70; i++)
+          // Scales every bone from the left hand up to 70 to minimum, except the two hands, whose
+          // matrices position the gloves.
+          for (int i = (int)AvatarBone.HandLeft; i <= 70; i++)
             {
-            if (i == 42) continue;
+            if (i == (int)AvatarBone.HandLeft) continue;
             else
-              if (i == 49) continue;
+              if (i == (int)AvatarBone.HandRight) continue;
               else dBase.EscalarHuesoAMinimo(manejadorAnimaciones, (AvatarBone)i);
             }
           dBase.AvatarRendererPrimerJugador.AmbientLightColor = dBase.AvatarRendererPrimerJugador.DefaultAmbientColor;
@@ -209,8 +208,8 @@ public class cAvatarMenu
           // Glove matrices come from the current animation frame's bone transforms, so the gloves
           // follow the jab.
           cBase.BonesToWorldSpace(dBase.AvatarRendererPrimerJugador.Renderer, manejadorAnimaciones.GetActualAnimationBoneTransforms(), bonesWorldSpace, true);
-          guanteIzquierda.LocalWorld = bonesWorldSpace[42];
-          guanteDerecha.LocalWorld = bonesWorldSpace[49];
+          guanteIzquierda.LocalWorld = bonesWorldSpace[(int)AvatarBone.HandLeft];
+          guanteDerecha.LocalWorld = bonesWorldSpace[(int)AvatarBone.HandRight];
           guanteIzquierda.texture = dBase.TexturaGuantesPrimerJugador;
           guanteDerecha.texture = dBase.TexturaGuantesPrimerJugador;
           guanteIzquierda.Draw(dBase.AvatarRendererPrimerJugador.View, dBase.AvatarRendererPrimerJugador.Projection);

@@ -1205,10 +1205,10 @@ namespace AvatarPunch
                 IList<Matrix> bindPose = renderer.BindPose;
                 IList<Matrix> skeleton = boneTransformList;
                 IList<int> parentBones = renderer.ParentBones;
-                // Walks the 0x47 avatar bones in index order, which relies on each parent bone
+                // Walks the avatar bones in index order, which relies on each parent bone
                 // having a lower index than its children. The parent's world matrix must already
                 // be written into boneToUpdate before a child reads it.
-                for (int i = 0; i < 0x47; i++)
+                for (int i = 0; i < AvatarRenderer.BoneCount; i++)
                 {
                     // Root bones, with parent -1, are placed relative to the renderer's world
                     // matrix instead of a parent bone.
