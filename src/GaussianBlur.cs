@@ -204,7 +204,7 @@ public class GaussianBlur
         game.GraphicsDevice.SetRenderTarget(renderTarget2);
 
         // Grab the texture created in pass 1 and configure effect for vertical blur
-        outputTexture = (Texture2D)renderTarget1;
+        outputTexture = renderTarget1;
         // renderTarget1 is no longer bound at this point, so it can be read as the source texture
         // for the vertical pass.
         effect.Parameters["colorMapTexture"].SetValue(outputTexture);
@@ -219,7 +219,7 @@ public class GaussianBlur
         game.GraphicsDevice.SetRenderTarget(null);
         
         // Grab the output texture from the second pass render target and return it
-        outputTexture = (Texture2D)renderTarget2;
+        outputTexture = renderTarget2;
         // The result is renderTarget2 itself, so the next blur that uses the same targets
         // overwrites it.
         return outputTexture;
@@ -257,7 +257,7 @@ public class GaussianBlur
         dBase.game.GraphicsDevice.Clear(Color.Transparent);
 
         // Grab the texture created in pass 1 and configure effect for vertical blur
-        outputTexture = (Texture2D)renderTarget1;
+        outputTexture = renderTarget1;
         effect.Parameters["colorMapTexture"].SetValue(outputTexture);
         effect.Parameters["offsets"].SetValue(offsetsVert);
         spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend, null, null, null, effect);
@@ -268,7 +268,7 @@ public class GaussianBlur
         game.GraphicsDevice.SetRenderTarget(null);
 
         // Grab the output texture from the second pass render target and return it
-        outputTexture = (Texture2D)renderTarget2;
+        outputTexture = renderTarget2;
         return outputTexture;
     }
 }

@@ -2329,8 +2329,8 @@ namespace AvatarPunch
 
             // Volumes are stored as int percentages, so 0.73 is saved as 73 and read back as 0.73;
             // the clamps below keep a corrupt or edited file inside 0..1.
-            dBase.SoundManager.VolumenFxCargadaDeDisco = (float)(reader.ReadInt32() / 100f);
-            dBase.SoundManager.VolumenMusicaCargadaDeDisco = (float)(reader.ReadInt32() / 100f);
+            dBase.SoundManager.VolumenFxCargadaDeDisco = reader.ReadInt32() / 100f;
+            dBase.SoundManager.VolumenMusicaCargadaDeDisco = reader.ReadInt32() / 100f;
             if (dBase.SoundManager.VolumenFxCargadaDeDisco <= 0)
             {
                 dBase.SoundManager.VolumenFxCargadaDeDisco = 0;

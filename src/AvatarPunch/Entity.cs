@@ -204,10 +204,8 @@ namespace AvatarPunch
                     case cTipoRender.skinned:
                         foreach (ModelMesh mesh in this.modeloGPU.Meshes)
                         {
-                            foreach (Effect currentEffect in mesh.Effects)
+                            foreach (SkinnedEffect effect in mesh.Effects)
                             {
-                                SkinnedEffect effect = (SkinnedEffect)currentEffect;
-
                                 if (this.clipDictionary.Count > 0)
                                     effect.SetBoneTransforms(this.animationPlayer.SkinTransforms);
                                 
@@ -478,10 +476,8 @@ namespace AvatarPunch
         {
             foreach (ModelMesh mesh in this.modeloGPU.Meshes)
             {
-                foreach (Effect currentEffect in mesh.Effects)
+                foreach (SkinnedEffect effect in mesh.Effects)
                 {
-                    SkinnedEffect effect = (SkinnedEffect)currentEffect;
-
                     // Without registered clips the effect keeps its previous bone transforms.
                     if (this.clipDictionary.Count > 0)
                         effect.SetBoneTransforms(this.animationPlayer.SkinTransforms);

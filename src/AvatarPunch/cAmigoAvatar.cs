@@ -250,7 +250,7 @@ namespace AvatarPunch
                 //Se utiliza para que no se estropee el modelo al dibujar la sombra !!!!!!!!!!!!!!
                 avatarRenderer.World = worldBeforeShadow;
 
-                avatarRenderer.Draw((IList<Matrix>)actualAnimation.BoneTransforms, actualAnimation.Expression);
+                avatarRenderer.Draw(actualAnimation.BoneTransforms, actualAnimation.Expression);
             }
             catch
             {

@@ -1238,7 +1238,7 @@ namespace AvatarPunch
         {
             float x = faceThis.X - position.X;
             float y = faceThis.Y - position.Y;
-            float angleTowardTarget = (float)Math.Atan2((double)y, (double)x);
+            float angleTowardTarget = (float)Math.Atan2(y, x);
             // Wraps the difference so the turn takes the shorter direction, then limits it to
             // turnSpeed per call.
             float nextAngle = this.WrapAngle(angleTowardTarget - currentAngle);
