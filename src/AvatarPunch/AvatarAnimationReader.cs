@@ -63,9 +63,7 @@ namespace AvatarPunch
                     }
                 }
             }
-           AvatarAnimationEx sal = new AvatarAnimationEx(frames, frameCount);
-
-            return sal;
+            return new AvatarAnimationEx(frames, frameCount);
         }
     }
 }

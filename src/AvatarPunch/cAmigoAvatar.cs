@@ -86,8 +86,7 @@ namespace AvatarPunch
 
             // The upper bound of Random.Next is exclusive, so any of the eleven idle presets can
             // be picked.
-            int random_ = random.Next(0, listaAnimacionesParado.Count);
-            actualAnimation = listaAnimacionesParado[random_];
+            actualAnimation = listaAnimacionesParado[random.Next(0, listaAnimacionesParado.Count)];
             // The idle clip starts 0 to 3 whole seconds in, so spectators that share a preset do
             // not move in step.
             actualAnimation.Update(new TimeSpan(0, 0, random.Next(0, 4)), true);
@@ -140,8 +139,7 @@ namespace AvatarPunch
                 if(resetTimer)
                     temporizadorCelebrando.ActualTime = 2;
 
-                int random_ = random.Next(0, listaAnimacionesCelebrando.Count);
-                actualAnimation = listaAnimacionesCelebrando[random_];
+                actualAnimation = listaAnimacionesCelebrando[random.Next(0, listaAnimacionesCelebrando.Count)];
                 // Rewinds the clip because celebration clips play without looping and would
                 // otherwise start at their end.
                 actualAnimation.CurrentPosition = TimeSpan.Zero;
@@ -152,8 +150,7 @@ namespace AvatarPunch
         /// </summary>
         public void ActivarParado()
         {
-            int random_ = random.Next(0, listaAnimacionesParado.Count);
-            actualAnimation = listaAnimacionesParado[random_];
+            actualAnimation = listaAnimacionesParado[random.Next(0, listaAnimacionesParado.Count)];
             estadoAmigo = cEstadoAmigo.parado;
         }
         #endregion

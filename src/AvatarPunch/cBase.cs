@@ -1123,8 +1123,6 @@ namespace AvatarPunch
                 }
                 bool error = false;
                 int indiceSignedGamer = -1;
-                error = false;
-                indiceSignedGamer = -1;
                 for (int i = 0; i < Gamer.SignedInGamers.Count; i++)
                 {
                     if (Gamer.SignedInGamers[i].PlayerIndex == PlayerIndexPrimerJugador)

@@ -168,8 +168,7 @@ namespace AvatarPunch
 
                 // The delay is uniform in [timeMinimo, timeMinimo + timeAleatorio). Example:
                 // normal difficulty gives a value from 0 up to, but not including, 3.
-                float random = timeMinimo + (timeAleatorio * (float)dBase.random.NextDouble());
-                return random;
+                return timeMinimo + (timeAleatorio * (float)dBase.random.NextDouble());
             }
         }
 
