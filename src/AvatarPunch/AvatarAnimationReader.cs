@@ -5,7 +5,7 @@ using Microsoft.Xna.Framework.GamerServices;
 namespace AvatarPunch
 {
     /// <summary>
-    /// Runtime reader that loads AvaTARAnimation content.
+    /// Runtime reader that loads AvatarAnimationEx content.
     /// </summary>
     public class AvatarAnimationReader : ContentTypeReader<AvatarAnimationEx>
     {

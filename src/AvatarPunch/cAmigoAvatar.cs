@@ -210,7 +210,7 @@ namespace AvatarPunch
             //Obtiene el LookAt
             Vector3 lookAtVector = (dBase.AvatarPrimerJugador.AvatarPosition - position);
             Vector3.Normalize(lookAtVector);
-            Vector2 ampliacionLook = new Vector2(position.X, position.Z);
+            Vector2 posicion2D = new Vector2(position.X, position.Z);
             //LookAt modelo visual
             if (lookAtVector != Vector3.Zero)
             {
@@ -219,7 +219,7 @@ namespace AvatarPunch
                 Vector2 posDstLimit = new Vector2(position.X, position.Z) + 100f * new Vector2(lookAtVector.X, lookAtVector.Z);
                 // Adds a quarter turn (π/2) to the result of TurnToFace. The stored angle is
                 // passed back in as the current heading on the next frame.
-                lookAtAngleModel = (float)(Math.PI / 2.0) + dBase.TurnToFace(ampliacionLook, posDstLimit, lookAtAngleModel, 100);
+                lookAtAngleModel = (float)(Math.PI / 2.0) + dBase.TurnToFace(posicion2D, posDstLimit, lookAtAngleModel, 100);
             }
 
             // The order is rotate, then scale, then translate. The spectator turns about its own

@@ -484,7 +484,7 @@ namespace AvatarPunch
         private void ComprobarAnimacionPorInput(bool esperarAAnimacionTerminada, bool animacionSuperBloqueanteQueHayQueEsperarPorHuevos)
         {
             // Attacks cannot start while a hit reaction animation is still playing.
-            bool estadoValidoParaPajaritearse = this.EstaEnUnEstadoVulnerable == false;
+            bool estadoValidoParaAtacar = this.EstaEnUnEstadoVulnerable == false;
 
             if (ComprobacionDebeCaerPorFaltaDeVida() == true)
                 return;
@@ -520,7 +520,7 @@ namespace AvatarPunch
                     else
                         IrAEstado(cEstados.guardia, ((esperarAAnimacionTerminada == true) ? true : animacionSuperBloqueanteQueHayQueEsperarPorHuevos));
                 }
-                else if (estadoValidoParaPajaritearse == true && !AvatarApajaradoOEnProceso)
+                else if (estadoValidoParaAtacar == true && !AvatarApajaradoOEnProceso)
                 {
                     if (leftThumbStick.X < 0 && leftThumbStick.Y > 0)
                         IrAEstado(cEstados.diagonalIzquierdaArribaIda, ((esperarAAnimacionTerminada == true) ? true : animacionSuperBloqueanteQueHayQueEsperarPorHuevos));

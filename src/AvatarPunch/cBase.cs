@@ -1121,21 +1121,21 @@ namespace AvatarPunch
                 {
                     return false;
                 }
-                bool error = false;
+                bool jugadorEncontrado = false;
                 int indiceSignedGamer = -1;
                 for (int i = 0; i < Gamer.SignedInGamers.Count; i++)
                 {
                     if (Gamer.SignedInGamers[i].PlayerIndex == PlayerIndexPrimerJugador)
                     {
                         indiceSignedGamer = i;
-                        error = true;
+                        jugadorEncontrado = true;
                     }
                 }
                 if(indiceSignedGamer == -1)
                 {
                     return false;
                 }
-                return error;
+                return jugadorEncontrado;
             }
         }
 
