@@ -1122,18 +1122,12 @@ namespace AvatarPunch
                     return false;
                 }
                 bool jugadorEncontrado = false;
-                int indiceSignedGamer = -1;
                 for (int i = 0; i < Gamer.SignedInGamers.Count; i++)
                 {
                     if (Gamer.SignedInGamers[i].PlayerIndex == PlayerIndexPrimerJugador)
                     {
-                        indiceSignedGamer = i;
                         jugadorEncontrado = true;
                     }
-                }
-                if(indiceSignedGamer == -1)
-                {
-                    return false;
                 }
                 return jugadorEncontrado;
             }
