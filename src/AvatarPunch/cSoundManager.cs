@@ -86,8 +86,8 @@ namespace AvatarPunch
             {
                 if (MediaPlayer.GameHasControl)
                 {
-                    volumenMusica = VolumenMusicaCargadaDeDisco; ;
-                    volumenFx = VolumenFxCargadaDeDisco; ;
+                    volumenMusica = VolumenMusicaCargadaDeDisco;
+                    volumenFx = VolumenFxCargadaDeDisco;
                 }
             }
             else
